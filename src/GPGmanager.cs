@@ -1,0 +1,57 @@
+using UnityEngine;
+using GooglePlayGames;
+using GooglePlayGames.BasicApi;
+public class GPGmanager : MonoBehaviour {
+
+	public static GPGmanager GPG;
+	public GPGWarning gpgWarning;
+
+	public bool logged;
+
+	void Start () {
+		PlayGamesClientConfiguration config = new PlayGamesClientConfiguration.Builder().Build();
+		// Initialize and activate the platform:
+		PlayGamesPlatform.InitializeInstance(config);
+		PlayGamesPlatform.Activate();
+		// GPG stays null until this Start has run, so other scripts must not call it earlier.
+		GPG = this;
+	}
+
+	public bool Login()
+	{
+		if (Social.localUser.authenticated) {
+
+			logged = true;
+			return true;
+		} else {
+
+			bool loging = false;
+			Social.localUser.Authenticate((bool sucess) => {
+				logged = sucess;
+				loging = sucess;
+			});
+			return loging;
+		}
+
+	}
+
+	public void LeaderBoardUI()
+	{
+		// Checks the flag that Login sets, not the platform's own sign-in state.
+		if (logged) {
+
+			Social.ShowLeaderboardUI ();
+		} else {
+			gpgWarning.Show ();
+		}
+	}
+
+	public void AddScoreToLeaderboard(long score)
+	{
+		// Nothing is sent unless the player is signed in.
+		if (Social.localUser.authenticated) {
+			Social.ReportScore(score, "YOUR_LEADERBOARD_ID", (bool success) => { 
+			});
+		}
+	}
+}
