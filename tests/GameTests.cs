@@ -96,7 +96,10 @@ public class GameTests {
 	public void SignInWarningHoldsTheTitleUntilLoginOrCancel () {
 		Do ("wait 1.5", "tap", "tap");
 		Assert.True (Example.Warning.isShowing);
-		Do ("tap", "press login");
+		log.Clear ();
+		Do ("tap");
+		Assert.DoesNotContain ("GPGWarning trigger open", log);
+		Do ("press login");
 		Assert.True (Example.Warning.isShowing);
 		Assert.Null (Game);
 		Do ("account on", "press login");
