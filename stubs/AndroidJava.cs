@@ -18,7 +18,7 @@ namespace UnityEngine {
 		}
 
 		public void Call (string methodName, params object[] args) {
-			calls.Add (Describe (methodName, args));
+			Call<AndroidJavaObject> (methodName, args);
 			Engine.Log (ToString ());
 		}
 

@@ -157,12 +157,13 @@ public class GameTests {
 	public void ScoreScreenCountsUpAndRestartsAfterAGameOver () {
 		Aim ();
 		var score = Judge (0.3f);
+		float Shown () => float.Parse (Game.HUDFinalLevelScore.text.Substring ("Score: ".Length));
 		Do ("wait 2.7");
-		var shown = float.Parse (Game.HUDFinalLevelScore.text.Substring (7));
+		var shown = Shown ();
 		log.Clear ();
 		Do ("wait 0.2");
 		// Six frames of a count that takes a second: a fifth of the score, and six beeps.
-		Assert.InRange (float.Parse (Game.HUDFinalLevelScore.text.Substring (7)) - shown, score / 5 - 1, score / 5 + 1);
+		Assert.InRange (Shown () - shown, score / 5 - 1, score / 5 + 1);
 		Assert.Equal (6, log.Count (l => l == "bip plays"));
 		Do ("tap");
 		Assert.Equal ("Score: " + score, Game.HUDFinalLevelScore.text);
