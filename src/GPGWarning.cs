@@ -26,7 +26,8 @@ public class GPGWarning : MonoBehaviour {
 			anim.SetTrigger ("close");
 			isShowing = false;
 		} else {
-			// A failed attempt fires the open trigger again and leaves the panel showing.
+			// A failed or unfinished attempt fires the open trigger again and leaves the panel
+			// showing; GPGmanager closes it once the sign-in succeeds.
 			Show ();
 		}
 	}

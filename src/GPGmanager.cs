@@ -29,6 +29,11 @@ public class GPGmanager : MonoBehaviour {
 			Social.localUser.Authenticate((bool sucess) => {
 				logged = sucess;
 				loging = sucess;
+				// The answer comes after Login has returned, so a sign-in that succeeds while the
+				// warning shows closes it here.
+				if (sucess && gpgWarning.isShowing) {
+					gpgWarning.BtnTryLogin ();
+				}
 			});
 			return loging;
 		}

@@ -1,7 +1,8 @@
 // Stand-in for the Google Play Games plugin (GooglePlayGames, GooglePlayGames.BasicApi): a sign-in and
 // leaderboard stand-in, not the service. Sign-in succeeds only while the host has put a Google
-// account on the device; scores are kept here.
+// account on the device, and answers after Authenticate has returned; scores are kept here.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using GooglePlayGames.BasicApi;
@@ -27,6 +28,11 @@ namespace GooglePlayGames {
 		}
 
 		public void Authenticate (Action<bool> callback) {
+			Engine.Run (SignIn (callback));
+		}
+
+		IEnumerator SignIn (Action<bool> callback) {
+			yield return null;
 			authenticated = DeviceHasAccount;
 			Engine.Log (authenticated ? "Play Games: signed in" : "Play Games: sign-in failed, no Google account on the device");
 			callback (authenticated);

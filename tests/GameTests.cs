@@ -102,7 +102,7 @@ public class GameTests {
 		Do ("press login");
 		Assert.True (Example.Warning.isShowing);
 		Assert.Null (Game);
-		Do ("account on", "press login");
+		Do ("account on", "press login", "wait 0.1");
 		Assert.False (Example.Warning.isShowing);
 		Do ("tap");
 		Assert.NotNull (Game);
