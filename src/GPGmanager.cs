@@ -25,17 +25,17 @@ public class GPGmanager : MonoBehaviour {
 			return true;
 		} else {
 
-			bool loging = false;
-			Social.localUser.Authenticate((bool sucess) => {
-				logged = sucess;
-				loging = sucess;
+			bool signedIn = false;
+			Social.localUser.Authenticate((bool success) => {
+				logged = success;
+				signedIn = success;
 				// The answer comes after Login has returned, so a sign-in that succeeds while the
 				// warning shows closes it here.
-				if (sucess && gpgWarning.isShowing) {
+				if (success && gpgWarning.isShowing) {
 					gpgWarning.BtnTryLogin ();
 				}
 			});
-			return loging;
+			return signedIn;
 		}
 
 	}
