@@ -55,7 +55,7 @@ public class GPGmanager : MonoBehaviour {
 	{
 		// Nothing is sent unless the player is signed in.
 		if (Social.localUser.authenticated) {
-			Social.ReportScore(score, "YOUR_LEADERBOARD_ID", (bool success) => { 
+			Social.ReportScore(score, GPGSIds.leaderboard_world_scores, (bool success) => { 
 			});
 		}
 	}
