@@ -69,7 +69,7 @@ public class GameManager : MonoBehaviour {
     /// count.
     /// </summary>
     public static string TotalScore = null;
-	private float currenTimeForAds = 0f;
+	private float currentTimeForAds = 0f;
 	private bool StopAds = false;
 	private float tempScore;
 
@@ -106,7 +106,7 @@ public class GameManager : MonoBehaviour {
 		// The ad timer counts only time before the score screen, and stops for good once an ad has
 		// been shown.
 		if (mainTimeLine < ScoreCaseTimeline && !StopAds) {
-			currenTimeForAds += Time.deltaTime;
+			currentTimeForAds += Time.deltaTime;
 		}
 
 		// The timeline is paused while an ad shows; ads start only from FinishRestart, after the
@@ -352,7 +352,7 @@ public class GameManager : MonoBehaviour {
 		HUD.ForEach(o => o.GetComponent<Animator> ().SetTrigger("go"));
 		// At most one ad per GameManager instance, and only after a game over once more than
 		// timeForAds seconds of play have been counted.
-		if(totalScore == 0f && !StopAds && currenTimeForAds > timeForAds){
+		if(totalScore == 0f && !StopAds && currentTimeForAds > timeForAds){
 			Advertisement.Show();
 			StopAds = true;
 		}
