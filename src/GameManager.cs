@@ -369,8 +369,7 @@ public class GameManager : MonoBehaviour {
 		if (thisLevelScore >= 0) {
 			var before = tempScore;
 			tempScore = Mathf.MoveTowards (tempScore, thisLevelScore, Time.deltaTime * thisLevelScore);
-			var subtraction = tempScore - before;
-			if (subtraction > 0) {
+			if (tempScore > before) {
 				bip.Play ();
 			}
 		} else {
