@@ -29,7 +29,7 @@ public class Share : MonoBehaviour {
 		GPGmanager.GPG.LeaderBoardUI ();
 	}
 
-	System.Collections.IEnumerator ShareScreenshot(){
+	IEnumerator ShareScreenshot(){
 
 		isProcessing = true;
 
